@@ -300,7 +300,7 @@ public class HUD : MonoBehaviour
                 var images = image.GetComponentsInChildren<Image>();
                 foreach (var image1 in images)
                 {
-                    image1.color = image.color.WithAlpha(m_damamageIndicatorAlphaCurve.Evaluate(1.0f - (timer / m_damageIndicatorTime)));
+                    image1.color = image.color.WithAlpha(m_damamageIndicatorAlphaCurve.Evaluate(1.0f - timer));
                 }
             }
         }

@@ -50,14 +50,14 @@ public class Missile : MonoBehaviour {
 			dir.Normalize();
 
 			if (m_accel > 0) {
-				m_velocity = Utils.AccelerateWithDampening(m_velocity, dir, m_speed, m_accel, Time.deltaTime);
+				m_velocity = Util.AccelerateWithDampening(m_velocity, dir, m_speed, m_accel, Time.deltaTime);
 			}
 
 			Quaternion desiredRotation = Quaternion.LookRotation(dir);
 			transform.rotation = Quaternion.Lerp(transform.rotation, desiredRotation, m_turnRate * Time.deltaTime);
 		} else {
 			if (m_accel > 0) {
-				m_velocity = Utils.AccelerateWithDampening(m_velocity, m_velocity.normalized, m_speed, m_accel, Time.deltaTime);
+				m_velocity = Util.AccelerateWithDampening(m_velocity, m_velocity.normalized, m_speed, m_accel, Time.deltaTime);
 			}
 		}		
 	}

@@ -192,7 +192,7 @@ public class Movement : MonoBehaviour
 	{
 		// Full acceleration applies while turn input is held, and the separate decel rate applies
 		// once it is released.
-		m_rotateSpeed = Utils.AccelerateWithDampening(m_rotateSpeed, m_rotatMaxSpeed, m_bodyRotateInput != 0 ? m_rotateAccel : m_rotateDecel, Time.fixedDeltaTime, m_bodyRotateInput);
+		m_rotateSpeed = Util.AccelerateWithDampening(m_rotateSpeed, m_rotatMaxSpeed, m_bodyRotateInput != 0 ? m_rotateAccel : m_rotateDecel, Time.fixedDeltaTime, m_bodyRotateInput);
 		m_angle = m_angle + m_rotateSpeed * Time.fixedDeltaTime;
 		// This keeps the body angle in [0, 360), so it cannot grow without bound.
 		m_angle = Mathf.Repeat(m_angle, 360.0f);
@@ -204,11 +204,11 @@ public class Movement : MonoBehaviour
 		if (m_headTransform)
 		{
 			// Rotate head
-			m_headRotateSpeed = Utils.AccelerateWithDampening(m_headRotateSpeed, m_headRotatMaxSpeed, m_headRotateInput != 0 ? m_headRotateAccel : m_headRotateDecel, Time.fixedDeltaTime, m_headRotateInput);
+			m_headRotateSpeed = Util.AccelerateWithDampening(m_headRotateSpeed, m_headRotatMaxSpeed, m_headRotateInput != 0 ? m_headRotateAccel : m_headRotateDecel, Time.fixedDeltaTime, m_headRotateInput);
 			m_headAngle = m_headAngle + m_headRotateSpeed * Time.fixedDeltaTime;
 			// The head angle is a local yaw relative to the body, limited to plus or minus
 			// m_headMaxAngle.
-			m_headAngle = Utils.ClampAngle(m_headAngle, -m_headMaxAngle, m_headMaxAngle);
+			m_headAngle = Util.ClampAngle(m_headAngle, -m_headMaxAngle, m_headMaxAngle);
 			m_headTransform.localRotation = Quaternion.Euler(0, m_headAngle, 0);
 			m_headDirection = m_headTransform.rotation * Vector3.forward;
 		}
@@ -227,7 +227,7 @@ public class Movement : MonoBehaviour
 
 		// An input within 0.1 of zero re-arms the latch, so the next press can choose a new
 		// direction.
-		if (Utils.ApproximatelyZero(m_throttleInput, 0.1f))
+		if (Util.ApproximatelyZero(m_throttleInput, 0.1f))
 		{
 			m_throttleReleasedAtZero = true;
 		}
@@ -262,7 +262,7 @@ public class Movement : MonoBehaviour
 		// The decel rate is used when speed exceeds the target, when the speed and throttle signs
 		// differ, or when throttle is zero. Mathf.Sign(0) is +1, so zero speed counts as forward.
 		bool decelerate = Mathf.Abs(throttleMult * maxSpeed) < m_speed || Mathf.Sign(m_speed) > 0 != Mathf.Sign(m_throttle) > 0 || m_throttle == 0.0f;
-		m_speed = Utils.AccelerateWithDampening(m_speed, maxSpeed, decelerate ? decel : accel, Time.fixedDeltaTime, throttleMult);
+		m_speed = Util.AccelerateWithDampening(m_speed, maxSpeed, decelerate ? decel : accel, Time.fixedDeltaTime, throttleMult);
 
 		// Horizontal velocity is overwritten every step from m_speed along the facing, while the
 		// body's own vertical velocity is passed through.

@@ -208,7 +208,7 @@ public class Player : MonoBehaviour
 			{
 				m_timeWithoutLifeSupport = m_lifeSupportTimeUntilHealthLoss;
 
-				if (Utils.GetTimeIncrementPassed(m_lifeSupportDamagePeriod))
+				if (Util.GetTimeIncrementPassed(m_lifeSupportDamagePeriod))
 				{
 					m_hud.DisplayConsole("TS" + Time.frameCount + " - ERROR - LIFE SUPPORT CRITICAL");
 					m_health.TakeDamage(new DamageHitInfo
@@ -251,7 +251,7 @@ public class Player : MonoBehaviour
 		{
 			Vector3 forward = m_movement.GetHeadDirection();
 			Vector3 toEnemy = (info.m_source.position - transform.position).normalized;
-			float angle = Vector3.Angle(m_movement.GetHeadDirection(), toEnemy);
+			float angle = Vector3.SignedAngle(toEnemy, forward, Vector3.up);
 			while (angle > 180.0f)
 			{
 				angle -= 360.0f;

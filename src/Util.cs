@@ -172,11 +172,12 @@ public class Util
 
         if (horizontal)
         {
-            // 97.40283 is about 2 × 57.3, so this is twice atan in degrees, the full field-of-view
-            // angle. Horizontal divides by aspect to turn the width into vertical FOV.
-            return 97.40283f * Mathf.Atan(0.5f * distToMiddle / (distToCam * camera.aspect));
+            // 114.59156 is 2 × 57.29578 (radians to degrees), so this is twice atan in degrees, the
+            // full field-of-view angle. Horizontal divides by aspect to turn the width into vertical
+            // FOV.
+            return 114.59156f * Mathf.Atan(0.5f * distToMiddle / (distToCam * camera.aspect));
         }
-        return 97.40283f * Mathf.Atan(0.5f * distToMiddle / distToCam);
+        return 114.59156f * Mathf.Atan(0.5f * distToMiddle / distToCam);
     }
 
     /// <summary>
@@ -263,5 +264,44 @@ public class Util
                 bounds.Encapsulate(renderers[i].bounds);
             }
         }
+    }
+
+    /// <summary>
+    /// Moves current toward max × input by the fraction accel × deltaTime of the gap, so it slows
+    /// as it nears the target and settles there without overshoot; zero input brings it to zero.
+    /// </summary>
+    public static float AccelerateWithDampening(float current, float max, float accel, float deltaTime, float input)
+    {
+        return Mathf.Lerp(current, max * input, accel * deltaTime);
+    }
+
+    /// <summary>
+    /// The vector form: velocity moves toward direction × speed in the same way.
+    /// </summary>
+    public static Vector3 AccelerateWithDampening(Vector3 velocity, Vector3 direction, float speed, float accel, float deltaTime)
+    {
+        return Vector3.Lerp(velocity, direction * speed, accel * deltaTime);
+    }
+
+    /// <summary>
+    /// Wraps the angle to -180..180, then clamps it, e.g. ClampAngle(350, -60, 60) = -10.
+    /// </summary>
+    public static float ClampAngle(float angle, float min, float max)
+    {
+        angle = Mathf.Repeat(angle + 180.0f, 360.0f) - 180.0f;
+        return Mathf.Clamp(angle, min, max);
+    }
+
+    public static bool ApproximatelyZero(float value, float tolerance)
+    {
+        return Mathf.Abs(value) <= tolerance;
+    }
+
+    /// <summary>
+    /// True on the frame in which Time.time passes a multiple of period.
+    /// </summary>
+    public static bool GetTimeIncrementPassed(float period)
+    {
+        return Mathf.Floor(Time.time / period) != Mathf.Floor((Time.time - Time.deltaTime) / period);
     }
 }

@@ -1,0 +1,19 @@
+/*
+ * A serializable range; GetRandom draws a value between its min and max, and so does the
+ * explicit conversion to float.
+ */
+using UnityEngine;
+
+[System.Serializable]
+public struct MinMaxRange {
+	public float m_min;
+	public float m_max;
+
+	public float GetRandom() {
+		return Random.Range(m_min, m_max);
+	}
+
+	public static explicit operator float(MinMaxRange range) {
+		return range.GetRandom();
+	}
+}
