@@ -102,7 +102,7 @@ public static class Scenes {
 		Add<BoxCollider>(enemy, "center", new Vector3(0.0f, 2.0f, 0.0f), "size", new Vector3(3.0f, 4.0f, 3.0f));
 		NavMeshAgent agent = enemy.AddComponent<NavMeshAgent>();
 		Power power = Power(enemy.transform, 60.0f, 10.0f, 0.5f, 0.5f, 0.0f, 0.5f, 0.0f);
-		Health health = Add<Health>(enemy, "m_maxHealth", 60.0f, "m_soundHitHull", Cue("EnemyHit"));
+		Health health = Add<Health>(enemy, "m_maxHealth", 60.0f, "m_soundHitHull", Cue("EnemyHit"), "m_soundDialogDead", Cue("DialogEnemyDown", 1.5f));
 		Movement movement = Add<Movement>(enemy, "m_throttleRate", 0.5f, "m_maxSpeed", 3.0f, "m_lowPowerSpeedMult", 0.5f, "m_highPowerSpeedMult", 1.5f,
 			"m_accel", 1.0f, "m_decel", 2.0f, "m_rotatMaxSpeed", 30.0f, "m_rotateAccel", 3.0f, "m_rotateDecel", 6.0f,
 			"m_activePowerDrainRate", 2.0f, "m_power", power);

@@ -54,9 +54,9 @@ public abstract class GameTest : IDisposable {
 		return All<AudioSource>().Any(s => s.isPlaying && s.clip.name == clip);
 	}
 
-	// The one console line, as far as it is typed.
+	// The newest console line, as far as it is typed.
 	protected static string Console() {
-		return Regex.Replace(All<ConsoleEntry>().Single().GetComponent<Text>().text, "<color=#0000>.*</color>$", "");
+		return Regex.Replace(All<ConsoleEntry>().Last().GetComponent<Text>().text, "<color=#0000>.*</color>$", "");
 	}
 
 	protected static T Get<T>(object target, string field) {

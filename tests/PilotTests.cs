@@ -107,8 +107,17 @@ public class PilotTests : GameTest {
 		Health enemy = PlaceEnemy(new Vector3(0.0f, 0.0f, 40.0f)).GetComponent<Health>();
 		Power power = player.GetPower();
 		Host.Run(3.1f);
-		Assert.Equal("ARMED", Text("MissileStatus"));
+		power.m_current = 0.5f;
+		Tap(KeyCode.Mouse1);
+		Host.Run(1.0f);
+		Assert.EndsWith("ERROR - WEAPONS SYSTEMS - No power", Console());
+		Host.MoveMouse(0.5f * Screen.width, 0.95f * Screen.height);
 		float before = power.m_current;
+		Tap(KeyCode.Mouse1);
+		Assert.Equal("ARMED", Text("MissileStatus"));
+		Assert.Equal(before, power.m_current, 0);
+		Host.MoveMouse(0.5f * Screen.width, 0.5f * Screen.height);
+		before = power.m_current;
 		Tap(KeyCode.Mouse1);
 		Assert.Equal(before - 20.0f, power.m_current, 0);
 		Assert.True(Playing("DialogFireMissiles"));
