@@ -254,7 +254,7 @@ public static class Scenes {
 		return go;
 	}
 
-	static AudioCue Cue(string clip, float length = 0.5f, bool loop = false, AudioCue.eAudioType type = AudioCue.eAudioType.Sfx) {
+	public static AudioCue Cue(string clip, float length = 0.5f, bool loop = false, AudioCue.eAudioType type = AudioCue.eAudioType.Sfx) {
 		return Set(ScriptableObject.CreateInstance<AudioCue>(), "m_clips", new[] { AudioClip.Create(clip, (int)(length * 44100), 1, 44100, false) },
 			"m_loop", loop, "m_type", type);
 	}
@@ -273,15 +273,21 @@ public static class Scenes {
 	}
 
 	// Sets serialized fields by name, as a scene file does; an enum may be given by name.
-	static T Set<T>(T target, params object[] fields) {
+	public static T Set<T>(T target, params object[] fields) {
 		for (int i = 0; i < fields.Length; i += 2) {
-			FieldInfo field = null;
-			for (Type t = target.GetType(); field == null; t = t.BaseType) {
-				field = t.GetField((string)fields[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			}
+			FieldInfo field = Field(target, (string)fields[i]);
 			object value = fields[i + 1];
 			field.SetValue(target, field.FieldType.IsEnum && value is string name ? Enum.Parse(field.FieldType, name) : value);
 		}
 		return target;
+	}
+
+	// A field of the object's class or of a base class, private ones included.
+	public static FieldInfo Field(object target, string name) {
+		FieldInfo field = null;
+		for (Type t = target.GetType(); field == null; t = t.BaseType) {
+			field = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		}
+		return field;
 	}
 }

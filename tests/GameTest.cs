@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -60,19 +59,11 @@ public abstract class GameTest : IDisposable {
 	}
 
 	protected static T Get<T>(object target, string field) {
-		return (T)Field(target, field).GetValue(target);
+		return (T)Scenes.Field(target, field).GetValue(target);
 	}
 
 	protected static void Set(object target, string field, object value) {
-		FieldInfo info = Field(target, field);
-		info.SetValue(target, info.FieldType.IsEnum && value is string name ? Enum.Parse(info.FieldType, name) : value);
-	}
-
-	static FieldInfo Field(object target, string field) {
-		for (Type t = target.GetType(); ; t = t.BaseType) {
-			FieldInfo info = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (info != null) return info;
-		}
+		Scenes.Set(target, field, value);
 	}
 
 	protected static void Tap(KeyCode key) {
@@ -100,15 +91,9 @@ public abstract class GameTest : IDisposable {
 	}
 
 	// Deals damage as if from something standing at from.
-	protected static void Hit(Component target, float damage, Vector3 from, bool bypassShields = false) {
+	protected static void Hit(Component target, float damage, Vector3 from) {
 		Transform source = new GameObject("Attacker").transform;
 		source.position = from;
-		target.GetComponent<Health>().TakeDamage(new DamageHitInfo { m_damage = damage, m_source = source, m_target = target.transform, m_bypassShields = bypassShields });
-	}
-
-	protected static AudioCue Cue(string clip, float seconds) {
-		var cue = ScriptableObject.CreateInstance<AudioCue>();
-		Set(cue, "m_clips", new[] { AudioClip.Create(clip, (int)(seconds * 1000), 1, 1000, false) });
-		return cue;
+		target.GetComponent<Health>().TakeDamage(new DamageHitInfo { m_damage = damage, m_source = source, m_target = target.transform });
 	}
 }

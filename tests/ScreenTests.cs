@@ -43,10 +43,10 @@ public class ScreenTests : GameTest {
 		Host.Load("Title");
 		Object.FindObjectOfType<Title>().enabled = false;
 		Dialog dialog = Game.Get.GetDialog();
-		dialog.Play(Cue("A", 1.0f));
-		dialog.PlayQueued(Cue("B", 1.0f));
-		dialog.PlayQueued(Cue("C", 1.0f));
-		dialog.PlayIfSilent(Cue("X", 1.0f));
+		dialog.Play(Scenes.Cue("A", 1.0f));
+		dialog.PlayQueued(Scenes.Cue("B", 1.0f));
+		dialog.PlayQueued(Scenes.Cue("C", 1.0f));
+		dialog.PlayIfSilent(Scenes.Cue("X", 1.0f));
 		Host.Step();
 		Assert.True(Playing("A"));
 		Assert.False(Playing("B") || Playing("X"));
@@ -57,7 +57,7 @@ public class ScreenTests : GameTest {
 		dialog.SkipDialog();
 		Host.Step();
 		Assert.False(dialog.IsPlaying());
-		dialog.PlayIfSilent(Cue("X", 1.0f));
+		dialog.PlayIfSilent(Scenes.Cue("X", 1.0f));
 		Assert.True(Playing("X"));
 	}
 
