@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 	public enum KeyCode {
-		None, Tab, Return, Escape, Space, LeftShift,
+		None, Tab, Escape, Space,
 		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
 		Mouse0, Mouse1, Mouse2,
 	}

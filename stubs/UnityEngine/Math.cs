@@ -24,11 +24,8 @@ namespace UnityEngine {
 		public static Vector3 zero { get { return new Vector3(0.0f, 0.0f, 0.0f); } }
 		public static Vector3 one { get { return new Vector3(1.0f, 1.0f, 1.0f); } }
 		public static Vector3 up { get { return new Vector3(0.0f, 1.0f, 0.0f); } }
-		public static Vector3 down { get { return new Vector3(0.0f, -1.0f, 0.0f); } }
 		public static Vector3 forward { get { return new Vector3(0.0f, 0.0f, 1.0f); } }
-		public static Vector3 back { get { return new Vector3(0.0f, 0.0f, -1.0f); } }
 		public static Vector3 right { get { return new Vector3(1.0f, 0.0f, 0.0f); } }
-		public static Vector3 left { get { return new Vector3(-1.0f, 0.0f, 0.0f); } }
 
 		public float this[int i] {
 			get { return i == 0 ? x : i == 1 ? y : z; }
@@ -194,7 +191,6 @@ namespace UnityEngine {
 	public struct Ray {
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
 	}
 
 	[Serializable]
