@@ -24,9 +24,7 @@ public static class Program {
 			if (words.Length < 2) {
 				continue;
 			}
-			while (Time.time < Number(words[0]) - Time.deltaTime * 0.5f) {
-				Host.Step();
-			}
+			Host.Run(Number(words[0]) - Time.time);
 			switch (words[1]) {
 			case "press": Host.Press(Key(words[2])); break;
 			case "release": Host.Release(Key(words[2])); break;

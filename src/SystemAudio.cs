@@ -39,9 +39,10 @@ public class SystemAudio : SingletonAuto<SystemAudio> {
 	}
 
 	public static void SetVolume(AudioCue.eAudioType type, float volume) {
-		Get.m_volumes[type] = volume;
-		foreach (PlayingCue playing in Get.m_playing) {
-			Get.ApplyVolume(playing);
+		SystemAudio audio = Get;
+		audio.m_volumes[type] = volume;
+		foreach (PlayingCue playing in audio.m_playing) {
+			audio.ApplyVolume(playing);
 		}
 	}
 
