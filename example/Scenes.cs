@@ -50,12 +50,12 @@ public static class Scenes {
 		Add<BoxCollider>(Go("Wall", null, new Vector3(0.0f, 0.0f, 100.0f)), "center", new Vector3(0.0f, 4.0f, 0.0f), "size", new Vector3(80.0f, 8.0f, 1.0f));
 		// The colony wall behind the player stops what misses it.
 		Add<BoxCollider>(Go("ColonyWall", null, new Vector3(0.0f, 0.0f, -40.0f)), "center", new Vector3(0.0f, 15.0f, 0.0f), "size", new Vector3(300.0f, 30.0f, 4.0f));
-		Hud();
+		GameObject minimap = Hud();
 		GameObject missile = Missile();
 		GameObject tracer = Effect("Tracer", 0.1f, null);
 		tracer.AddComponent<LineRenderer>();
 		GameObject hit = Effect("BulletHit", 0.3f, null);
-		Player(missile, tracer, hit);
+		Player(missile, tracer, hit, minimap);
 		Enemy enemy = Enemy(missile, tracer, hit);
 		Add<Battle>(Go("Battle"), "m_waves", new[] {
 			Wave("Wave1", enemy, "DialogWave1", new Vector3(-10.0f, 0.0f, 60.0f), new Vector3(10.0f, 0.0f, 70.0f)),
@@ -63,13 +63,16 @@ public static class Scenes {
 		});
 	}
 
-	static void Player(GameObject missile, GameObject tracer, GameObject hit) {
+	// The minimap is a cockpit instrument: it rides in the cabin, below the pilot's view.
+	static void Player(GameObject missile, GameObject tracer, GameObject hit, GameObject minimap) {
 		GameObject player = Go("Player");
 		player.layer = Hitable;
 		Rigidbody body = player.AddComponent<Rigidbody>();
 		Add<BoxCollider>(player, "center", new Vector3(0.0f, 2.0f, 0.0f), "size", new Vector3(3.0f, 4.0f, 3.0f));
 		Transform head = Go("Head", player.transform, new Vector3(0.0f, 3.0f, 0.0f)).transform;
 		Transform cabin = Go("Cabin", player.transform, new Vector3(0.0f, 3.0f, 0.0f)).transform;
+		minimap.transform.SetParent(cabin, false);
+		minimap.transform.localPosition = new Vector3(0.0f, -0.5f, 1.0f);
 		GameObject camera = Go("MainCamera", cabin, new Vector3(0.0f, 0.5f, 0.5f));
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
@@ -173,13 +176,14 @@ public static class Scenes {
 		return Prefab(Add<EnemyWave>(wave, "m_enemyPrefab", enemy, "m_enemyPositions", markers, "m_dialog", Cue(dialog, 3.0f)));
 	}
 
-	static void Hud() {
+	// Returns the minimap, which the Player's cabin holds.
+	static GameObject Hud() {
 		GameObject hud = Go("HUD");
 		GameObject camera = Go("UICamera", hud.transform, new Vector3(0.0f, 0.0f, -10.0f));
 		Add<Camera>(camera, "orthographic", true, "orthographicSize", 540.0f);
 		Transform t = hud.transform;
 		GameObject powerBar = Ui("PowerBar", t);
-		GameObject minimap = Ui("Minimap", t);
+		GameObject minimap = Ui("Minimap", null);
 		GameObject indicator = Ui("EnemyIndicator", null);
 		indicator.AddComponent<Image>();
 		Add<MinimapDirections>(minimap, "m_enemyIndicatorPrefab", Prefab(indicator), "m_showDistance", 30.0f);
@@ -210,6 +214,7 @@ public static class Scenes {
 			"m_crosshair", Ui("Crosshair", t).transform,
 			"m_mouseLookArrowR1", Label(Ui("LookRight", t), ">").gameObject, "m_mouseLookArrowR2", Label(Ui("LookRightFast", t), ">>").gameObject,
 			"m_mouseLookArrowL1", Label(Ui("LookLeft", t), "<").gameObject, "m_mouseLookArrowL2", Label(Ui("LookLeftFast", t), "<<").gameObject);
+		return minimap;
 	}
 
 	// The power panel that Tab opens: a slider and a toggle per system.

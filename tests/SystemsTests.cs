@@ -164,17 +164,16 @@ public class SystemsTests : GameTest {
 		Player player = LoadBattle();
 		Transform minimap = Object.FindObjectOfType<MinimapDirections>().transform;
 		Enemy[] enemies = Object.FindObjectsOfType<Enemy>();
+		player.transform.position = new Vector3(-10.0f, 0.0f, 35.0f);
 		Host.Run(0.05f);
 		Assert.Equal(2, minimap.childCount);
-		Vector3 toFirst = (enemies[0].transform.position - minimap.position).WithY(0.0f).normalized;
-		Assert.Equal(1.0f, Vector3.Dot(minimap.GetChild(0).forward, toFirst), 3);
+		Assert.False(minimap.GetChild(0).gameObject.activeSelf);
+		Vector3 toSecond = (enemies[1].transform.position - player.transform.position).WithY(0.0f).normalized;
+		Assert.Equal(1.0f, Vector3.Dot(minimap.GetChild(1).forward, toSecond), 3);
 
-		enemies[1].transform.position = new Vector3(0.0f, 0.0f, 10.0f);
-		Host.Step();
-		Assert.False(minimap.GetChild(1).gameObject.activeSelf);
 		Hit(enemies[0], 100.0f, Vector3.zero);
 		Host.Run(0.05f);
 		Assert.Equal(1, minimap.childCount);
-		Assert.False(minimap.GetChild(0).gameObject.activeSelf);
+		Assert.True(minimap.GetChild(0).gameObject.activeSelf);
 	}
 }
