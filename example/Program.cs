@@ -4,7 +4,7 @@
 //   <seconds> mouse X Y                the mouse position in pixels
 //   <seconds> slider NAME VALUE        sets the active slider on the object of that name
 //   <seconds> toggle NAME on|off       sets the active toggle on the object of that name
-//   <seconds> show                     prints the screen
+//   <seconds> show                     prints the screen and the looping sounds that play
 //   <seconds> quit
 // '#' starts a comment. What a player sees and hears is printed, stamped with the game time.
 using System;

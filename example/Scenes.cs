@@ -260,7 +260,9 @@ public static class Scenes {
 	}
 
 	public static AudioCue Cue(string clip, float length = 0.5f, bool loop = false, AudioCue.eAudioType type = AudioCue.eAudioType.Sfx) {
-		return Set(ScriptableObject.CreateInstance<AudioCue>(), "m_clips", new[] { AudioClip.Create(clip, (int)(length * 44100), 1, 44100, false) },
+		AudioCue cue = ScriptableObject.CreateInstance<AudioCue>();
+		cue.name = clip;
+		return Set(cue, "m_clips", new[] { AudioClip.Create(clip, (int)(length * 44100), 1, 44100, false) },
 			"m_loop", loop, "m_type", type);
 	}
 

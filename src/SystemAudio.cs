@@ -1,8 +1,9 @@
 /*
  * Plays AudioCues and owns their sources. Each cue gets its own AudioSource, on this object or on
- * a given transform, at the cue's volume times the volume of its type. Finished one-shot sources
- * are removed, Stop fades a source out before removing it, and PlayMusic keeps one music track,
- * faded in. The first instance survives scene loads.
+ * a given transform, at the cue's volume times the volume of its type. A looping sound effect
+ * played without a transform gets an object of its own in the current scene, so it ends when that
+ * scene unloads. Finished one-shot sources are removed, Stop fades a source out before removing
+ * it, and PlayMusic keeps one music track, faded in. The first instance survives scene loads.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,6 +12,7 @@ public class SystemAudio : SingletonAuto<SystemAudio> {
 	class PlayingCue {
 		public AudioSource m_source;
 		public AudioCue m_cue;
+		public GameObject m_sceneOwner;
 		public float m_fade = 1.0f;
 		public float m_fadeRate = 0.0f;
 	}
@@ -76,11 +78,12 @@ public class SystemAudio : SingletonAuto<SystemAudio> {
 	}
 
 	AudioSource StartCue(AudioCue cue, Transform parent, float fade, float fadeRate) {
-		GameObject owner = parent != null ? parent.gameObject : gameObject;
+		GameObject sceneOwner = parent == null && cue.GetLoop() && cue.GetAudioType() == AudioCue.eAudioType.Sfx ? new GameObject(cue.name) : null;
+		GameObject owner = parent != null ? parent.gameObject : sceneOwner != null ? sceneOwner : gameObject;
 		AudioSource source = owner.AddComponent<AudioSource>();
 		source.clip = cue.GetRandomClip();
 		source.loop = cue.GetLoop();
-		PlayingCue playing = new PlayingCue { m_source = source, m_cue = cue, m_fade = fade, m_fadeRate = fadeRate };
+		PlayingCue playing = new PlayingCue { m_source = source, m_cue = cue, m_sceneOwner = sceneOwner, m_fade = fade, m_fadeRate = fadeRate };
 		m_playing.Add(playing);
 		ApplyVolume(playing);
 		source.Play();
@@ -102,7 +105,7 @@ public class SystemAudio : SingletonAuto<SystemAudio> {
 	void Remove(PlayingCue playing) {
 		if (playing.m_source != null) {
 			playing.m_source.Stop();
-			Destroy(playing.m_source);
+			Destroy(playing.m_sceneOwner != null ? playing.m_sceneOwner : (Object)playing.m_source);
 		}
 		m_playing.Remove(playing);
 	}

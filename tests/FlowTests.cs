@@ -25,6 +25,21 @@ public class FlowTests : GameTest {
 	}
 
 	[Fact]
+	public void BattleSoundLoopsEndWhenTheBattleUnloads() {
+		Host.Load("Title");
+		Game.Get.SetState(Game.State.Battle);
+		Host.Step();
+		Host.Press(KeyCode.Space);
+		Host.Run(0.05f);
+		Assert.True(Playing("CockpitHum") && Playing("ShieldHum"));
+		Game.Get.SetState(Game.State.Result);
+		Host.Step();
+		Assert.NotNull(Object.FindObjectOfType<Result>());
+		Assert.False(Playing("CockpitHum") || Playing("ShieldHum"));
+		Assert.True(Playing("Music"));
+	}
+
+	[Fact]
 	public void TitleShowsTextPlaysIntroAndSkipsToBattle() {
 		Host.Load("Title");
 		Title title = Object.FindObjectOfType<Title>();

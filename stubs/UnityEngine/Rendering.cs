@@ -108,7 +108,7 @@ namespace UnityEngine {
 		}
 	}
 
-	// Plays until its clip's length has passed, unless it loops.
+	// Plays until its clip's length has passed, unless it loops; the screen lists the loops that play.
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
 		public float volume = 1.0f;
@@ -123,6 +123,7 @@ namespace UnityEngine {
 			Host.Print("sound " + (clip ? clip.name : "(no clip)"));
 		}
 		public void Stop() { m_playing = false; }
+		internal override string Shown { get { return isPlaying && loop ? clip.name : null; } }
 	}
 
 	public class Animator : Behaviour {
