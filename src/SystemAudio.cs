@@ -78,8 +78,12 @@ public class SystemAudio : SingletonAuto<SystemAudio> {
 	}
 
 	AudioSource StartCue(AudioCue cue, Transform parent, float fade, float fadeRate) {
-		GameObject sceneOwner = parent == null && cue.GetLoop() && cue.GetAudioType() == AudioCue.eAudioType.Sfx ? new GameObject(cue.name) : null;
-		GameObject owner = parent != null ? parent.gameObject : sceneOwner != null ? sceneOwner : gameObject;
+		GameObject sceneOwner = null;
+		if (parent == null && cue.GetLoop() && cue.GetAudioType() == AudioCue.eAudioType.Sfx) {
+			sceneOwner = new GameObject(cue.name);
+			parent = sceneOwner.transform;
+		}
+		GameObject owner = parent != null ? parent.gameObject : gameObject;
 		AudioSource source = owner.AddComponent<AudioSource>();
 		source.clip = cue.GetRandomClip();
 		source.loop = cue.GetLoop();

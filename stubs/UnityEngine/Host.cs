@@ -119,7 +119,7 @@ namespace UnityEngine {
 			for (float end = Time.time + seconds - Time.deltaTime * 0.5f; Time.time < end;) Step();
 		}
 
-		// Prints the screen: every active text, image fill, slider and toggle.
+		// Prints the screen: every active text, image fill, slider and toggle, and the loops that play.
 		public static void Show() {
 			Print("screen:");
 			foreach (Component c in s_components.ToArray()) {
