@@ -91,7 +91,7 @@ public class Enemy : MonoBehaviour {
 			float stopDot = 0.05f;
 			// A fully recharged volley always fires first; otherwise each end of a cooldown draws
 			// a burst length, and each end of a burst draws a new cooldown.
-			if (dot <= stopDot) {
+			if (Mathf.Abs(dot) <= stopDot) {
 				if (m_weaponry.GetMissileVolleyRecharge() >= 1.0f) {
 					m_weaponry.FireMissileVolley(ref nullEror);
 				} else if (m_machineGunCooldown > 0.0f) {

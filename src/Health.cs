@@ -96,7 +96,9 @@ public class Health : MonoBehaviour {
 				m_audioLoopShield = SystemAudio.Play(m_soundShieldActiveLoop);
 			}
 		} else {
-			m_power.GetSystem(SystemModule.Category.Shields).SetActivePowerDrain(0.0f);
+			if (m_power != null) {
+				m_power.GetSystem(SystemModule.Category.Shields).SetActivePowerDrain(0.0f);
+			}
 			if (m_audioLoopShield != null) {
 
 				SystemAudio.Stop(ref m_audioLoopShield, 0.2f);

@@ -131,8 +131,9 @@ public class Movement : MonoBehaviour
 		if (m_power)
 		{
 			SystemModule movementSystem = m_power.GetSystem(SystemModule.Category.Movement);
-			// The drain follows m_throttle, so it is zero at idle and full at maximum throttle.
-			float powerDrain = m_activePowerDrainRate * m_throttle;
+			// The drain follows the size of m_throttle, so it is zero at idle and full at maximum
+			// throttle, forward or reverse.
+			float powerDrain = m_activePowerDrainRate * Mathf.Abs(m_throttle);
 			movementSystem.SetActivePowerDrain(powerDrain);
 			// With an empty pool the ratio is forced to 0, so FixedUpdate falls back to
 			// m_lowPowerSpeedMult.
@@ -168,7 +169,7 @@ public class Movement : MonoBehaviour
 			// Turning on the spot still produces steps, because the rate is whichever is larger:
 			// the walking-based rate or the rotation-based rate.
 			stepRate = Mathf.Max(stepRate, Mathf.Abs(m_rotateSpeed) * m_stepRateRotate);
-			m_stepTimer = m_stepTimer + stepRate * Time.fixedDeltaTime;
+			m_stepTimer = m_stepTimer + stepRate * Time.deltaTime;
 
 			// The timer runs from 0 up past 1 once per step. On wrap it resets, and one footstep
 			// sound and one shake fire.
@@ -261,7 +262,7 @@ public class Movement : MonoBehaviour
 		float throttleMult = m_throttle > 0.0f ? m_throttle : m_throttle * m_reverseThrottleMultiplier;
 		// The decel rate is used when speed exceeds the target, when the speed and throttle signs
 		// differ, or when throttle is zero. Mathf.Sign(0) is +1, so zero speed counts as forward.
-		bool decelerate = Mathf.Abs(throttleMult * maxSpeed) < m_speed || Mathf.Sign(m_speed) > 0 != Mathf.Sign(m_throttle) > 0 || m_throttle == 0.0f;
+		bool decelerate = Mathf.Abs(throttleMult * maxSpeed) < Mathf.Abs(m_speed) || Mathf.Sign(m_speed) > 0 != Mathf.Sign(m_throttle) > 0 || m_throttle == 0.0f;
 		m_speed = Util.AccelerateWithDampening(m_speed, maxSpeed, decelerate ? decel : accel, Time.fixedDeltaTime, throttleMult);
 
 		// Horizontal velocity is overwritten every step from m_speed along the facing, while the

@@ -32,9 +32,9 @@ public class SystemModuleViewController : MonoBehaviour
     }
 
     /// <summary>
-    /// Must run before Update and before any control change, as those use m_system without a null
-    /// check. Setting the slider or toggle here raises their change events and writes the same
-    /// value back.
+    /// Must run before any control change, as those use m_system without a null check; Update
+    /// skips a controller that was never bound. Setting the slider here raises its change event and
+    /// writes the same value back; the toggle is set without notifying, so a partial level stays.
     /// </summary>
     public void SetPoweredSystem(SystemModule system)
     {
@@ -45,7 +45,7 @@ public class SystemModuleViewController : MonoBehaviour
         }
         if (m_toggleControl)
         {
-            m_toggleControl.isOn = system.m_powerLevel > 0.0f;
+            m_toggleControl.SetIsOnWithoutNotify(system.m_powerLevel > 0.0f);
         }
         if (m_fill)
         {
@@ -59,12 +59,12 @@ public class SystemModuleViewController : MonoBehaviour
 
     void Update()
     {
-        if (m_fill)
+        if (m_fill && m_system)
         {
             // Polled every frame so power changes made elsewhere are also shown.
             m_fill.fillAmount = m_system.m_powerLevel;
         }
-        if (m_toggle)
+        if (m_toggle && m_system)
         {
             m_toggle.gameObject.SetActive(m_system.m_powerLevel > 0.0f);
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -25,10 +26,12 @@ public class Typewriter : MonoBehaviour
 
     public void SetTargetString(string targetString)
     {
-        m_targetString = targetString;
+        // A colour value without alpha digits gets opaque ones, so its zeroed copy is transparent
+        // rather than black.
+        m_targetString = Regex.Replace(targetString, "<color=#([0-9a-fA-F]{3}|[0-9a-fA-F]{6})>", m => m.Value.Insert(m.Length - 1, "f".Multiply(m.Groups[1].Length / 3)));
         // The blanked copy has every colour tag's value zeroed so those tags cannot override the
         // transparent colour of the untyped part.
-        m_targetBlankedString = BlankColors(targetString);
+        m_targetBlankedString = BlankColors(m_targetString);
         m_typingIndex = 0;
 
         m_text.text = string.Empty;

@@ -1,4 +1,5 @@
 // Jobs 5 to 9: walking, head turn, machine gun, missile volley and shields.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -25,6 +26,14 @@ public class PilotTests : GameTest {
 		Host.Run(6.0f);
 		Assert.InRange(movement.GetSpeed(), 5.8f, 6.0f);
 		Assert.True(Within(0.5f, () => Playing("Footstep") && player.GetCameraShake().GetOffset() != Vector3.zero));
+		// At 6 m/s and 0.6 steps per metre, a step every 17 frames.
+		var footsteps = new HashSet<AudioSource>(All<AudioSource>());
+		int before = footsteps.Count;
+		Within(5.0f, () => {
+			footsteps.UnionWith(All<AudioSource>().Where(s => s.clip.name == "Footstep"));
+			return false;
+		});
+		Assert.InRange(footsteps.Count - before, 17, 18);
 		Assert.True(Within(0.5f, () => Quaternion.Dot(cabin.rotation, head.rotation) < 0.9999f));
 	}
 
@@ -42,6 +51,7 @@ public class PilotTests : GameTest {
 		Host.Press(KeyCode.S);
 		Host.Run(1.0f);
 		Assert.Equal(-0.5f, movement.GetThrottle(), 1);
+		Assert.Equal(1.5f, movement.GetComponent<Player>().GetPower().GetSystem(SystemModule.Category.Movement).GetActivePowerDrain(), 1);
 	}
 
 	[Fact]
@@ -190,6 +200,13 @@ public class PilotTests : GameTest {
 		Hit(player, 10.0f, Vector3.forward);
 		Assert.Equal(94.0f, health.GetHealth(), 3);
 		Assert.Equal(0.0f, power.m_current);
+
+		Health crate = new GameObject("Crate").AddComponent<Health>();
+		Host.Step();
+		crate.SetShieldUp(true);
+		Hit(crate, 10.0f, Vector3.forward);
+		Host.Step();
+		Assert.Equal(90.0f, crate.GetHealth());
 	}
 
 	[Fact]

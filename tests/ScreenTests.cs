@@ -11,11 +11,11 @@ public class ScreenTests : GameTest {
 		Object.FindObjectOfType<HUD>().DisplayConsole("Hi <color=#ff0000>red</color>");
 		Text text = Object.FindObjectOfType<ConsoleEntry>().GetComponent<Text>();
 		Host.Run(0.05f);
-		Assert.Equal("H<color=#0000>i <color=#000000>red</color></color>", text.text);
+		Assert.Equal("H<color=#0000>i <color=#00000000>red</color></color>", text.text);
 		Host.Step();
-		Assert.Equal("Hi <color=#0000><color=#000000>red</color></color>", text.text);
+		Assert.Equal("Hi <color=#0000><color=#00000000>red</color></color>", text.text);
 		Host.Run(1.0f);
-		Assert.Equal("Hi <color=#ff0000>red</color><color=#0000></color>", text.text);
+		Assert.Equal("Hi <color=#ff0000ff>red</color><color=#0000></color>", text.text);
 		Host.Run(3.9f);
 		Assert.NotNull(Object.FindObjectOfType<ConsoleEntry>());
 		Host.Run(0.1f);
@@ -33,9 +33,9 @@ public class ScreenTests : GameTest {
 		Host.Step();
 		Assert.Equal("Go now", Console());
 		Host.Step();
-		Assert.Equal("Go now <color=#f00>fast</color>", Console());
+		Assert.Equal("Go now <color=#f00f>fast</color>", Console());
 		Host.Run(0.1f);
-		Assert.Equal("Go now <color=#f00>fast</color> ok", Console());
+		Assert.Equal("Go now <color=#f00f>fast</color> ok", Console());
 	}
 
 	[Fact]

@@ -132,6 +132,19 @@ public class SystemsTests : GameTest {
 	}
 
 	[Fact]
+	public void EnemyWithThePlayerOffToItsLeftTurnsBeforeFiring() {
+		LoadBattle(false);
+		Enemy enemy = PlaceEnemy(new Vector3(0.0f, 0.0f, 30.0f));
+		Object.FindObjectsOfType<Enemy>()[1].enabled = false;
+		enemy.transform.rotation = Quaternion.Euler(0.0f, -90.0f, 0.0f);
+		Weaponry weaponry = enemy.GetComponent<Weaponry>();
+		Set(weaponry, "m_missileVolleyRecharge", 0.0f);
+		Set(enemy, "m_machineGunCooldown", 0.1f);
+		Assert.True(Within(8.0f, () => Get<bool>(weaponry, "m_machineGunFiring")));
+		Assert.True(enemy.transform.forward.z < -0.99f);
+	}
+
+	[Fact]
 	public void KilledEnemyFallsApartIntoGibs() {
 		LoadBattle();
 		Enemy enemy = Object.FindObjectsOfType<Enemy>()[0];

@@ -62,6 +62,9 @@ namespace UnityEngine.UI {
 				}
 			}
 		}
+		public void SetIsOnWithoutNotify(bool value) {
+			m_IsOn = value;
+		}
 		internal override string Shown { get { return m_IsOn ? "on" : "off"; } }
 	}
 }
