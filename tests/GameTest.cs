@@ -82,9 +82,14 @@ public abstract class GameTest : IDisposable {
 
 	// How many distinct objects of that name appear over the given seconds.
 	protected static int Spawned(string name, float seconds) {
-		var seen = new HashSet<Transform>();
+		return Spawned<Transform>(t => t.name == name, seconds);
+	}
+
+	// How many distinct components that match appear over the given seconds.
+	protected static int Spawned<T>(Func<T, bool> match, float seconds) where T : Object {
+		var seen = new HashSet<T>();
 		Within(seconds, () => {
-			seen.UnionWith(All<Transform>().Where(t => t.name == name));
+			seen.UnionWith(All<T>().Where(match));
 			return false;
 		});
 		return seen.Count;

@@ -1,5 +1,4 @@
 // Jobs 5 to 9: walking, head turn, machine gun, missile volley and shields.
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -27,13 +26,8 @@ public class PilotTests : GameTest {
 		Assert.InRange(movement.GetSpeed(), 5.8f, 6.0f);
 		Assert.True(Within(0.5f, () => Playing("Footstep") && player.GetCameraShake().GetOffset() != Vector3.zero));
 		// At 6 m/s and 0.6 steps per metre, a step every 17 frames.
-		var footsteps = new HashSet<AudioSource>(All<AudioSource>());
-		int before = footsteps.Count;
-		Within(5.0f, () => {
-			footsteps.UnionWith(All<AudioSource>().Where(s => s.clip.name == "Footstep"));
-			return false;
-		});
-		Assert.InRange(footsteps.Count - before, 17, 18);
+		int playing = All<AudioSource>().Count(s => s.clip.name == "Footstep");
+		Assert.InRange(Spawned<AudioSource>(s => s.clip.name == "Footstep", 5.0f) - playing, 17, 18);
 		Assert.True(Within(0.5f, () => Quaternion.Dot(cabin.rotation, head.rotation) < 0.9999f));
 	}
 
