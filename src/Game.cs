@@ -58,7 +58,7 @@ public class Game : Singleton<Game> {
 	}
 	
 	void Awake () {
-		if (Singleton<Game>.GetValid()) {
+		if (GetValid()) {
 			// Returning here keeps the duplicate from registering itself or starting the music
 			// again.
 			Destroy(gameObject);

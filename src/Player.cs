@@ -177,7 +177,7 @@ public class Player : MonoBehaviour
 
 				// The missile voice line is requested on every right click, whether or not a
 				// warning came back.
-				Singleton<Game>.Get.GetDialog().PlayIfSilent(m_soundDialogFireMissiles);
+				Game.Get.GetDialog().PlayIfSilent(m_soundDialogFireMissiles);
 			}
 
 			// Shields stay up only while Space is held, and are lowered on every frame it is not.
@@ -283,7 +283,7 @@ public class Player : MonoBehaviour
 	{
 		// The result must be stored before the state change, because the result screen reads it in
 		// its Awake.
-		Singleton<Game>.Get.SetBattleResult(Game.BattleResult.Lose);
-		Singleton<Game>.Get.SetState(Game.State.Result);
+		Game.Get.SetBattleResult(Game.BattleResult.Lose);
+		Game.Get.SetState(Game.State.Result);
 	}
 }

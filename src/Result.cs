@@ -11,7 +11,7 @@ public class Result : MonoBehaviour
 
 	private void Awake()
 	{
-		m_text.text = Singleton<Game>.Get.GetBattleResult() == Game.BattleResult.Win ? "YOU WON" : "GAME OVER";
+		m_text.text = Game.Get.GetBattleResult() == Game.BattleResult.Win ? "YOU WON" : "GAME OVER";
 	}
 
 	private void Update()
@@ -19,7 +19,7 @@ public class Result : MonoBehaviour
 		m_displayTime -= Time.deltaTime;
 		if (m_displayTime <= 0.0f)
 		{
-			Singleton<Game>.Get.SetState(Game.State.Title);
+			Game.Get.SetState(Game.State.Title);
 		}
 	}
 }

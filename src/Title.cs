@@ -27,24 +27,24 @@ public class Title : MonoBehaviour
 			yield return new WaitForSeconds(4.0f);
 			m_scrollText.SetActive(true);
 			yield return new WaitForSeconds(0.25f);
-			Singleton<Game>.Get.GetDialog().Play(m_soundDialogIntro);
+			Game.Get.GetDialog().Play(m_soundDialogIntro);
 
 			yield return new WaitForSeconds(m_skipTime);
 			m_skip.SetActive(true);
 
 			// The loop polls once per frame until the dialog stops, whether it finished naturally
 			// or was skipped.
-			while (Singleton<Game>.Get.GetDialog().IsPlaying())
+			while (Game.Get.GetDialog().IsPlaying())
 			{
 				if (Input.anyKeyDown)
 				{
-					Singleton<Game>.Get.GetDialog().SkipDialog();
+					Game.Get.GetDialog().SkipDialog();
 				}
 				yield return null;
 			}
 		}
 
-		Singleton<Game>.Get.SetState(Game.State.Battle);
+		Game.Get.SetState(Game.State.Battle);
 	}
 }
 #pragma warning restore 414
