@@ -62,8 +62,7 @@ public class Damage : MonoBehaviour {
 		Transform closestBody = null;
 
 		foreach (RaycastHit hit in hits) {
-			Transform parentA = null;
-			parentA = hit.transform;
+			Transform parentA = hit.transform;
 			// Climbs to the topmost transform so that a hit on any child collider counts against
 			// the whole body.
 			while (parentA.parent != null) {
@@ -86,14 +85,10 @@ public class Damage : MonoBehaviour {
 		float magnitude = delta.magnitude;
 		delta.Normalize();
 
-		float closest = float.MaxValue;
-		Transform closestBody = null;
-
 		Vector3 closestNormal = Vector3.zero;
 		Vector3 closestHitPos = Vector3.zero;
 
-
-		closestBody = GetHitObject(startPos, endPos, ref closestNormal, ref closestHitPos);
+		Transform closestBody = GetHitObject(startPos, endPos, ref closestNormal, ref closestHitPos);
 
 		if (closestBody != null) {
 			DamageHitInfo info = new DamageHitInfo {
@@ -102,7 +97,7 @@ public class Damage : MonoBehaviour {
 				m_normal = closestNormal,
 				m_source = m_source,
 				m_position = closestHitPos,
-				m_target = closestBody.transform,
+				m_target = closestBody,
 			};
 			// OnHit reaches this object first, so a Missile on it stops and explodes before the
 			// target reacts.

@@ -110,7 +110,7 @@ public class Enemy : MonoBehaviour {
 				}
 			} else {
 				// Leaving the firing angle restarts the cycle with a fresh cooldown and no burst.
-				m_machineGunCooldown = ((float)m_machineGunCooldownDuration);
+				m_machineGunCooldown = m_machineGunCooldownDuration.GetRandom();
 				m_machineGunBurst = 0.0f;
 				m_weaponry.SetMachineGunFiring(false, ref nullEror);
 			}

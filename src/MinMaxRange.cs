@@ -1,6 +1,5 @@
 /*
- * A serializable range; GetRandom draws a value between its min and max, and so does the
- * explicit conversion to float.
+ * A serializable range; GetRandom draws a value between its min and max.
  */
 using UnityEngine;
 
@@ -11,9 +10,5 @@ public struct MinMaxRange {
 
 	public float GetRandom() {
 		return Random.Range(m_min, m_max);
-	}
-
-	public static explicit operator float(MinMaxRange range) {
-		return range.GetRandom();
 	}
 }

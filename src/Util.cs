@@ -53,7 +53,7 @@ public class Util
             // Only broadcast to root GameObjects
             if (gameObject.transform.parent == null)
             {
-                gameObject.gameObject.BroadcastMessage(methodName, parameter, options);
+                gameObject.BroadcastMessage(methodName, parameter, options);
             }
         }
     }

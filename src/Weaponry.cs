@@ -190,11 +190,11 @@ public class Weaponry : MonoBehaviour
 				// pitch.
 				Missile missile = Instantiate(m_missilePrefab, m_missileSpawner.position, m_missileSpawner.rotation * Quaternion.Euler(UnityEngine.Random.Range(-m_missileAimRandomness.x, 0.0f), 
 				                                                                                                                       UnityEngine.Random.Range(-m_missileAimRandomness.y, m_missileAimRandomness.y), 
-				                                                                                                                       UnityEngine.Random.Range(-m_missileAimRandomness.z, m_missileAimRandomness.z))) as Missile;
+				                                                                                                                       UnityEngine.Random.Range(-m_missileAimRandomness.z, m_missileAimRandomness.z)));
 				                                                                                                                       	
 
 				missile.SetTargetPosition(m_missilesTarget);
-				missile.SetSpawnerVelocity(this.GetComponent<Rigidbody>().velocity);
+				missile.SetSpawnerVelocity(GetComponent<Rigidbody>().velocity);
 				missile.GetComponent<Damage>().SetSource(transform);
 				
 				if(m_missileFireCount > 0)
@@ -308,7 +308,7 @@ public class Weaponry : MonoBehaviour
 			Vector3 dif = endPos - startPos;
 		
 			GameObject tracer = Instantiate(m_machineGunTracerPrefab, startPos, 
-		                              				Quaternion.LookRotation(dif.normalized)) as GameObject;
+		                              				Quaternion.LookRotation(dif.normalized));
 		                              					
 			LineRenderer lineRenderer = tracer.GetComponent<LineRenderer>();
             // Tracer is rotated to face the shot, so its line's end lies on local forward at the
