@@ -62,19 +62,19 @@ public class Damage : MonoBehaviour {
 		Transform closestBody = null;
 
 		foreach (RaycastHit hit in hits) {
-			Transform parentA = hit.transform;
+			Transform root = hit.transform;
 			// Climbs to the topmost transform so that a hit on any child collider counts against
 			// the whole body.
-			while (parentA.parent != null) {
-				parentA = parentA.parent;
+			while (root.parent != null) {
+				root = root.parent;
 			}
 
-			if (parentA != m_source && parentA != transform && hit.distance < closest) {
+			if (root != m_source && root != transform && hit.distance < closest) {
 				closest = hit.distance;
 
 				closestNormal = hit.normal;
 				closestHitPos = hit.point;
-				closestBody = parentA;
+				closestBody = root;
 			}
 		}
 		return closestBody;

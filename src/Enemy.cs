@@ -87,22 +87,22 @@ public class Enemy : MonoBehaviour {
 			if (m_movement.GetThrottle() > 0.0f) {
 				m_movement.SetThrottleInput(-1.0f);
 			}
-			string nullEror = null;
+			string error = null;
 			float stopDot = 0.05f;
 			// A fully recharged volley always fires first; otherwise each end of a cooldown draws
 			// a burst length, and each end of a burst draws a new cooldown.
 			if (Mathf.Abs(dot) <= stopDot) {
 				if (m_weaponry.GetMissileVolleyRecharge() >= 1.0f) {
-					m_weaponry.FireMissileVolley(ref nullEror);
+					m_weaponry.FireMissileVolley(ref error);
 				} else if (m_machineGunCooldown > 0.0f) {
-					m_weaponry.SetMachineGunFiring(false, ref nullEror);
+					m_weaponry.SetMachineGunFiring(false, ref error);
 					m_machineGunCooldown -= Time.deltaTime;
 					if (m_machineGunCooldown <= 0.0f) {
 						m_machineGunBurst = m_machineGunBurstDuration.GetRandom();
 					}
 				} else if (m_machineGunBurst > 0.0f) {
 					m_machineGunBurst -= Time.deltaTime;
-					m_weaponry.SetMachineGunFiring(true, ref nullEror);
+					m_weaponry.SetMachineGunFiring(true, ref error);
 
 					if (m_machineGunBurst <= 0.0f) {
 						m_machineGunCooldown = m_machineGunCooldownDuration.GetRandom();
@@ -112,10 +112,10 @@ public class Enemy : MonoBehaviour {
 				// Leaving the firing angle restarts the cycle with a fresh cooldown and no burst.
 				m_machineGunCooldown = m_machineGunCooldownDuration.GetRandom();
 				m_machineGunBurst = 0.0f;
-				m_weaponry.SetMachineGunFiring(false, ref nullEror);
+				m_weaponry.SetMachineGunFiring(false, ref error);
 			}
-			if (!string.IsNullOrEmpty(nullEror)) {
-				Debug.Log("Enemy Weapon Error: " + nullEror);
+			if (!string.IsNullOrEmpty(error)) {
+				Debug.Log("Enemy Weapon Error: " + error);
 			}
 		} else {
 			// Without a clear line it drives forward only when roughly facing the waypoint, and

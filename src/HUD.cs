@@ -298,9 +298,9 @@ public class HUD : MonoBehaviour
             else
             {
                 var images = image.GetComponentsInChildren<Image>();
-                foreach (var image1 in images)
+                foreach (var childImage in images)
                 {
-                    image1.color = image.color.WithAlpha(m_damamageIndicatorAlphaCurve.Evaluate(1.0f - timer));
+                    childImage.color = image.color.WithAlpha(m_damamageIndicatorAlphaCurve.Evaluate(1.0f - timer));
                 }
             }
         }

@@ -16,11 +16,12 @@ public class MinimapDirections : MonoBehaviour {
 
 		gameObject.ResizeChildren(Battle.Get.GetFightingWave().GetEnemiesRemaining(), m_enemyIndicatorPrefab);
 
-		// at advances only for living enemies, pairing the n-th living enemy with child n.
-		int at = 0;
+		// The child index advances only for living enemies, pairing the n-th living enemy with
+		// child n.
+		int childIndex = 0;
 		for (int i = 0; i < enemies.Count; ++i) {
 			if (enemies[i].GetDead() == false) {
-				Transform child = gameObject.transform.GetChild(at);
+				Transform child = gameObject.transform.GetChild(childIndex);
 
 				Vector3 diff = (enemies[i].transform.position - transform.position);
 				diff.y = 0.0f;
@@ -31,7 +32,7 @@ public class MinimapDirections : MonoBehaviour {
 					diff.Normalize();
 					child.rotation = Quaternion.LookRotation(diff);
 				}
-				++at;
+				++childIndex;
 			}
 		}
 	}

@@ -167,12 +167,12 @@ public class Player : MonoBehaviour
 
 			if (Input.GetMouseButtonDown(1))
 			{
-				string warning2 = null;
-				m_weaponry.FireMissileVolley(ref warning2);
+				string missileWarning = null;
+				m_weaponry.FireMissileVolley(ref missileWarning);
 
-				if (!string.IsNullOrEmpty(warning2))
+				if (!string.IsNullOrEmpty(missileWarning))
 				{
-					m_hud.DisplayConsole("TS" + Time.frameCount + " - ERROR - WEAPONS SYSTEMS - " + warning2);
+					m_hud.DisplayConsole("TS" + Time.frameCount + " - ERROR - WEAPONS SYSTEMS - " + missileWarning);
 				}
 
 				// The missile voice line is requested on every right click, whether or not a
@@ -183,12 +183,12 @@ public class Player : MonoBehaviour
 			// Shields stay up only while Space is held, and are lowered on every frame it is not.
 			if (Input.GetKey(KeyCode.Space))
 			{
-				string warning3 = null;
-				m_health.SetShieldUp(true, ref warning3);
+				string shieldWarning = null;
+				m_health.SetShieldUp(true, ref shieldWarning);
 
-				if (!string.IsNullOrEmpty(warning3))
+				if (!string.IsNullOrEmpty(shieldWarning))
 				{
-					m_hud.DisplayConsole("TS" + Time.frameCount + " - ERROR - SHIELD SYSTEMS - " + warning3);
+					m_hud.DisplayConsole("TS" + Time.frameCount + " - ERROR - SHIELD SYSTEMS - " + shieldWarning);
 				}
 			}
 			else

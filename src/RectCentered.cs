@@ -47,9 +47,9 @@ internal class RectCentered
 		}
 		set {
 			// Delta from old to new centre; both corners shift by it, so size is unchanged.
-			Vector2 halfSize = value - Center;
-			m_min += halfSize;
-			m_max += halfSize;
+			Vector2 delta = value - Center;
+			m_min += delta;
+			m_max += delta;
 		}
 	}
 
