@@ -172,12 +172,11 @@ public class Util
 
         if (horizontal)
         {
-            // 114.59156 is 2 × 57.29578 (radians to degrees), so this is twice atan in degrees, the
-            // full field-of-view angle. Horizontal divides by aspect to turn the width into vertical
-            // FOV.
-            return 114.59156f * Mathf.Atan(0.5f * distToMiddle / (distToCam * camera.aspect));
+            // Twice atan in degrees is the full field-of-view angle. Horizontal divides by aspect to
+            // turn the width into vertical FOV.
+            return 2.0f * Mathf.Rad2Deg * Mathf.Atan(0.5f * distToMiddle / (distToCam * camera.aspect));
         }
-        return 114.59156f * Mathf.Atan(0.5f * distToMiddle / distToCam);
+        return 2.0f * Mathf.Rad2Deg * Mathf.Atan(0.5f * distToMiddle / distToCam);
     }
 
     /// <summary>
