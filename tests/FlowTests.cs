@@ -1,4 +1,4 @@
-// Jobs 1 to 4: boot and game flow, the title sequence, battle waves and the result screen.
+// Boot and game flow, the title sequence, battle waves and the result screen.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Job 20: the helpers do what their names and comments say.
+// The helpers do what their names and comments say.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 5 to 9: walking, head turn, machine gun, missile volley and shields.
+// Walking, head turn, machine gun, missile volley and shields.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 16 to 19: the console, the dialog queue, screen effects and pixelation.
+// The console, the dialog queue, screen effects and pixelation.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

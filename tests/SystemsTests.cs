@@ -1,5 +1,4 @@
-// Jobs 10 to 15: power management, life support, hits and death, enemy AI, the target readout and
-// the minimap.
+// Power management, life support, hits and death, enemy AI, the target readout and the minimap.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
